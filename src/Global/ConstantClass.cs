@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Forms;
 
 namespace melriMex.Global
@@ -11,7 +12,7 @@ namespace melriMex.Global
         public ConstantClass()
         {
         }
-        public static readonly string baseUrl = "https://www.indiabudget.gov.in/";
+        public static readonly string baseUrl = Environment.GetEnvironmentVariable("BASE_URL") ?? "https://www.indiabudget.gov.in/";
 
         public static readonly string isAppLaunchController = "IsAppLaunch";
         public static readonly string financialYearController = "FinancialYear";

@@ -10,7 +10,7 @@ namespace melriMex.Global
         /// Only the background colour varies by type. The text, action colour and the other
         /// arguments are the same in every branch.
         /// </summary>
-        public static void ShowBar(string text, CustomSnackBarType snackBarType, Action action, string actionText = "")
+        public static void ShowBar(string text, CustomSnackBarType snackBarType, Action action = null, string actionText = "")
         {
             switch (snackBarType)
             {

@@ -3,7 +3,6 @@ using melriMex.API.RequestModel;
 using melriMex.API.ResponseModel;
 using melriMex.Global;
 using melriMex.Model;
-using melriMex.ViewModels.UnionBudget;
 using Refit;
 using System;
 using System.Collections.Generic;

@@ -36,7 +36,7 @@ namespace melriMex.Host
 
         public Page CurrentPage => ((NavigationPage)App.MainPage).CurrentPage;
 
-        public T Find<T>(string name) where T : Element => (T)Named(CurrentPage).FirstOrDefault(e => e.Name == name).Element;
+        public T Find<T>(string name) where T : Element => (T)Named(CurrentPage).FirstOrDefault(e => e.Name == name).Element ?? throw new ArgumentException($"no {name} here");
 
         /// <summary>
         /// Runs one command, waits until the app is quiet, loads what WebViews were given and prints the screen.
@@ -64,7 +64,7 @@ namespace melriMex.Host
                     Tap(Descendants(item).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()));
                     break;
                 case "tap":
-                    Tap(Find<Element>(words[1]) ?? Descendants(CurrentPage).FirstOrDefault(e => e is ImageButton b && b.Source is FileImageSource f && f.File == words[1]) ?? throw new ArgumentException($"no {words[1]} here"));
+                    Tap(Descendants(CurrentPage).FirstOrDefault(e => e is ImageButton b && b.Source is FileImageSource f && f.File == words[1]) ?? Find<Element>(words[1]));
                     break;
                 case "type":
                     ((InputView)Find<Element>(words[1])).Text = words.Length > 2 ? words[2] : "";

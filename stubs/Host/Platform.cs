@@ -2,7 +2,6 @@
 // system resources that Forms asks for. It renders nothing; Phone.cs prints the pages as text.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -19,72 +18,42 @@ namespace melriMex.Host
     /// <summary>
     /// The main thread's loop: BeginInvokeOnMainThread and await continuations post to it.
     /// </summary>
-    public class MainLoop : SynchronizationContext, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    public class MainLoop : SynchronizationContext
     {
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly Thread thread = Thread.CurrentThread;
-        int requestsInFlight;
+        int operations;
 
         public MainLoop()
         {
             SetSynchronizationContext(this);
-            DiagnosticListener.AllListeners.Subscribe(this);
         }
 
         public bool IsMainThread => Thread.CurrentThread == thread;
 
         public override void Post(SendOrPostCallback d, object state) => queue.Add(() => d(state));
 
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (IsMainThread)
-            {
-                d(state);
-                return;
-            }
-            using var done = new ManualResetEventSlim();
-            queue.Add(() => { d(state); done.Set(); });
-            done.Wait();
-        }
+        /// <summary>
+        /// An async void method of the app has started or ended: the app is busy while one runs.
+        /// </summary>
+        public override void OperationStarted() => Interlocked.Increment(ref operations);
+
+        public override void OperationCompleted() => Interlocked.Decrement(ref operations);
 
         /// <summary>
-        /// Runs what is posted until nothing has come for a moment and no HTTP request is under way.
+        /// Runs what is posted until nothing has come for a moment and no async void method of the app is running.
         /// </summary>
-        public void RunUntilQuiet(int quietMilliseconds = 150)
+        public void RunUntilQuiet(int quietMilliseconds = 100)
         {
             var quiet = Stopwatch.StartNew();
-            while (quiet.ElapsedMilliseconds < quietMilliseconds || Volatile.Read(ref requestsInFlight) > 0)
+            while (quiet.ElapsedMilliseconds < quietMilliseconds)
             {
                 if (queue.TryTake(out var action, 10))
-                {
                     action();
+                if (action != null || Volatile.Read(ref operations) > 0)
                     quiet.Restart();
-                }
-                else if (Volatile.Read(ref requestsInFlight) > 0)
-                {
-                    quiet.Restart();
-                }
             }
         }
-
-        void IObserver<DiagnosticListener>.OnNext(DiagnosticListener listener)
-        {
-            if (listener.Name == "HttpHandlerDiagnosticListener")
-                listener.Subscribe(this, name => true);
-        }
-
-        void IObserver<KeyValuePair<string, object>>.OnNext(KeyValuePair<string, object> e)
-        {
-            if (e.Key == "System.Net.Http.Request")
-                Interlocked.Increment(ref requestsInFlight);
-            else if (e.Key == "System.Net.Http.Response")
-                Interlocked.Decrement(ref requestsInFlight);
-        }
-
-        void IObserver<DiagnosticListener>.OnCompleted() { }
-        void IObserver<DiagnosticListener>.OnError(Exception error) { }
-        void IObserver<KeyValuePair<string, object>>.OnCompleted() { }
-        void IObserver<KeyValuePair<string, object>>.OnError(Exception error) { }
     }
 
     public class PlatformServices : IPlatformServices

@@ -29,7 +29,7 @@ namespace melriMex.Views.UnionBudget
         #region SearchText Value ChangeEvent
         private void etSearch_TextChanged(object sender, TextChangedEventArgs e)
         {
-
+            EcoChapterListView.ItemsSource = GetFilterData(e.NewTextValue);
         }
         #endregion
 

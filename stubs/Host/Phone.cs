@@ -39,7 +39,7 @@ namespace melriMex.Host
         public T Find<T>(string name) where T : Element => (T)Named(CurrentPage).FirstOrDefault(e => e.Name == name).Element ?? throw new ArgumentException($"no {name} here");
 
         /// <summary>
-        /// Runs one command, waits until the app is quiet, loads what WebViews were given and prints the screen.
+        /// Runs one command, then waits until the app is quiet and loads what WebViews were given.
         /// </summary>
         public void Run(string line)
         {
@@ -167,7 +167,7 @@ namespace melriMex.Host
             {
                 if (!(element is Picker) && !IsShown(element))
                     continue;
-                var shown = Show(element);
+                var shown = name == "stckLoder" ? "(loading...)" : Show(element);
                 if (shown != null)
                     text.Append($"{name}: {shown}\n");
             }
@@ -188,7 +188,7 @@ namespace melriMex.Host
                     return string.Join("", picker.Items.Select((item, i) => $"\n  {(i == picker.SelectedIndex ? "*" : " ")}{i} {item}"));
                 case ItemsView _:
                 case ListView _:
-                    var items = Items(element is ListView l ? l.ItemsSource : ((ItemsView)element).ItemsSource);
+                    var items = Items(ListOf(element).Source);
                     var lines = new StringBuilder(items.Count == 0 ? " (empty)" : "");
                     for (int i = 0; i < items.Count; i++)
                     {
@@ -201,8 +201,6 @@ namespace melriMex.Host
                     return $"image {Source(image.Source)}";
                 case WebView webView:
                     return $"{(webView.Source as UrlWebViewSource)?.Url} -> {(loaded.TryGetValue(webView, out var result) ? result.Item2 : "not loaded")}";
-                case StackLayout _ when element.StyleId == "stckLoder":
-                    return "(loading...)";
                 default:
                     return null;
             }
@@ -227,13 +225,15 @@ namespace melriMex.Host
         /// </summary>
         static View ItemView(Element list, int index)
         {
-            var (source, template) = list is ListView l ? (l.ItemsSource, l.ItemTemplate) : (((ItemsView)list).ItemsSource, ((ItemsView)list).ItemTemplate);
+            var (source, template) = ListOf(list);
             var content = template.CreateContent();
             var view = content is ViewCell cell ? cell.View : (View)content;
             view.BindingContext = Items(source)[index];
             view.Parent = list;
             return view;
         }
+
+        static (IEnumerable Source, DataTemplate Template) ListOf(Element list) => list is ListView l ? (l.ItemsSource, l.ItemTemplate) : (((ItemsView)list).ItemsSource, ((ItemsView)list).ItemTemplate);
 
         static IList Items(IEnumerable source) => source?.Cast<object>().ToList() ?? new List<object>();
 

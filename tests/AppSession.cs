@@ -40,7 +40,6 @@ namespace melriMex.Tests
             new Thread(() => server.Invoke(null, arguments)) { IsBackground = true }.Start();
             for (int i = 0; i < 200 && !console.ToString().Contains("stand-in"); i++)
                 Thread.Sleep(50);
-            Thread.Sleep(300);
             Assert.Contains("stand-in", console.ToString());
         }
 

@@ -77,5 +77,5 @@ app.MapGet("/delhistatebudgetapi/apicontroller.php", (HttpRequest request) =>
     }
 });
 
-Console.WriteLine($"Budget server stand-in, serving {dataFile}");
+app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine($"Budget server stand-in, serving {dataFile}"));
 app.Run();

@@ -5,7 +5,6 @@ using System.CodeDom.Compiler;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -16,7 +15,6 @@ namespace melriMex.Host
 {
     public class Phone
     {
-        static readonly HttpClient browser = new HttpClient();
         readonly ConditionalWeakTable<WebView, Tuple<string, string>> loaded = new ConditionalWeakTable<WebView, Tuple<string, string>>();
         readonly MainLoop loop;
 
@@ -146,7 +144,7 @@ namespace melriMex.Host
             WebNavigationResult outcome;
             try
             {
-                using var response = browser.GetAsync(url).GetAwaiter().GetResult();
+                using var response = PlatformServices.Http.GetAsync(url).GetAwaiter().GetResult();
                 var size = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult().Length;
                 result = $"{(int)response.StatusCode} {response.Content.Headers.ContentType}, {size} bytes";
                 outcome = response.IsSuccessStatusCode ? WebNavigationResult.Success : WebNavigationResult.Failure;

@@ -59,7 +59,7 @@ namespace melriMex.Host
     public class PlatformServices : IPlatformServices
     {
         readonly MainLoop loop;
-        static readonly HttpClient http = new HttpClient();
+        internal static readonly HttpClient Http = new HttpClient();
 
         public PlatformServices(MainLoop loop)
         {
@@ -94,7 +94,7 @@ namespace melriMex.Host
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
 
-        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri, cancellationToken);
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Http.GetStreamAsync(uri, cancellationToken);
 
         public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStore(Path.Combine(Path.GetTempPath(), "melriMex-store"));
 

@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 using melriMex.Global;
 using melriMex.Views.UnionBudget;
 using Xamarin.Forms;
@@ -41,6 +42,17 @@ namespace melriMex.Tests
             Assert.IsType<EcoChapterScreen>(session.Page);
             Assert.Contains("State of the Economy", chapters);
             Assert.DoesNotContain("School Education", chapters);
+
+            AppSession.EditData(data =>
+            {
+                data["subdocuments"].AsArray().Add(new JsonObject { ["SubDocument_Name"] = "Demand Chapters", ["SubHeader_ID"] = "2", ["is_chapter"] = "Y", ["is_sector"] = "N" });
+                data["chapters"].AsArray().Add(new JsonObject { ["FinYear_ID"] = "2", ["SubHeader_ID"] = "2", ["chapter_name"] = "Grants in Detail", ["language"] = "E" });
+            });
+            session.Do("back");
+            session.Do("back");
+            session.Do("tap refresh");
+            session.Do("select budgetHeadingCollectionView 1");
+            Assert.Contains("Grants in Detail", session.Do("select SubHeaderListView 3"));
         }
 
         [Fact]

@@ -110,6 +110,7 @@ namespace melriMex.Views.UnionBudget
                         foreach (SubDocumentModel doc in documentData)
                         {
                             SubHeaderModel header = new SubHeaderModel();
+                            header.SubHeader_ID = doc.SubHeader_ID;
                             header.SubHeader_Name = doc.SubDocument_Name;
                             header.SubHeader_Location = doc.SubDocument_Location;
                             header.SubDocument_flag = "N";

@@ -63,6 +63,11 @@ namespace melriMex.Tests
 
             Assert.Contains("[snackbar green] OTP sent successfully", session.Do("tap lblResendOTP"));
             Assert.Equal(sentBefore + 2, Regex.Matches(AppSession.ServerOutput, $"OTP for {Email}").Count);
+
+            session = new AppSession();
+            session.Do("tap btnFeedback");
+            session.Do("type etEmail reader@budget.delhi");
+            Assert.Contains("[snackbar green] OTP sent successfully", session.Do("tap btnGetOtp"));
         }
 
         [Fact]

@@ -38,7 +38,7 @@ namespace melriMex.Views.Feedback
             if (string.IsNullOrEmpty(etEmail.Text))
                 return;
 
-            Regex regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            Regex regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
             if (regex.Match(etEmail.Text).Success)
             {
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)

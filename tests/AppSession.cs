@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json.Nodes;
@@ -100,6 +103,49 @@ namespace melriMex.Tests
             var data = JsonNode.Parse(File.ReadAllText(DataFile));
             edit(data);
             File.WriteAllText(DataFile, data.ToJsonString());
+        }
+
+        /// <summary>
+        /// Until disposed, a response to the app whose address contains part waits for held to return,
+        /// as a slow network would make it.
+        /// </summary>
+        public static IDisposable HoldResponses(string part, Action held) => new ResponseHold(part, held);
+
+        class ResponseHold : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>, IDisposable
+        {
+            readonly List<IDisposable> subscriptions = new List<IDisposable>();
+            readonly string part;
+            readonly Action held;
+
+            public ResponseHold(string part, Action held)
+            {
+                this.part = part;
+                this.held = held;
+                subscriptions.Add(DiagnosticListener.AllListeners.Subscribe(this));
+            }
+
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    subscriptions.Add(listener.Subscribe(this));
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                var response = e.Key == "System.Net.Http.Response" ? e.Value.GetType().GetProperty("Response").GetValue(e.Value) as HttpResponseMessage : null;
+                if (response != null && response.RequestMessage.RequestUri.ToString().Contains(part))
+                    held();
+            }
+
+            public void OnCompleted()
+            {
+            }
+
+            public void OnError(Exception error)
+            {
+            }
+
+            public void Dispose() => subscriptions.ForEach(s => s.Dispose());
         }
     }
 }

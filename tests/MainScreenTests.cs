@@ -1,4 +1,5 @@
 using System.Text.Json.Nodes;
+using System.Threading;
 using melriMex.Global;
 using melriMex.Views.UnionBudget;
 using Xamarin.Forms;
@@ -60,6 +61,19 @@ namespace melriMex.Tests
             var newer = session.Do("pick YearPicker 0");
             Assert.Contains("Budget Speech", newer);
             Assert.DoesNotContain("lblNoData", newer);
+
+            var noData = session.Find<Image>("lblNoData");
+            using (AppSession.HoldResponses("FinYear_ID=2", () =>
+            {
+                Device.BeginInvokeOnMainThread(() => session.Find<Picker>("YearPicker").SelectedIndex = 1);
+                SpinWait.SpinUntil(() => noData.IsVisible, 5000);
+            }))
+            {
+                var pickedWhileLoading = session.Do("tap refresh");
+                Assert.Contains("btnSelectYear: [2024-2025]", pickedWhileLoading);
+                Assert.Contains("lblNoData: image no_record_found", pickedWhileLoading);
+                Assert.DoesNotContain("Budget Speech", pickedWhileLoading);
+            }
         }
 
         [Fact]

@@ -254,6 +254,8 @@ namespace melriMex.Views.UnionBudget
                 var api = RestService.For<API.IMakeUpApi>(new HttpClient { BaseAddress = new Uri(ConstantClass.baseUrl) });
 
                 API.ResponseModel.FullDataResponseModel datas = await api.GetFullData(response);
+                if (YearId != selectedYrId)
+                    return;
                 if (datas != null)
                 {
                     stckLoder.IsVisible = false;

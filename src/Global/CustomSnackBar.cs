@@ -21,7 +21,7 @@ namespace melriMex.Global
                     DialogService.ShowSnackbar(text, 3, Color.White, Color.Red, 0.75f, actionText, Color.White, action);
                     break;
                 case CustomSnackBarType.Info:
-                    DialogService.ShowSnackbar(text, 3, Color.White, Color.Red, 0.75f, actionText, Color.White, action);
+                    DialogService.ShowSnackbar(text, 3, Color.White, Color.Blue, 0.75f, actionText, Color.White, action);
                     break;
                 case CustomSnackBarType.Warning:
                     DialogService.ShowSnackbar(text, 3, Color.White, Color.Yellow, 0.75f, actionText, Color.White, action);

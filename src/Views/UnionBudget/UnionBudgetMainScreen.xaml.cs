@@ -155,11 +155,11 @@ namespace melriMex.Views.UnionBudget
             stckLoder.IsVisible = true;
             try
             {
-                var response = new API.RequestModel.BaseRequestModel();
-                response.view = ConstantClass.isAppLaunchController;
+                var request = new API.RequestModel.BaseRequestModel();
+                request.view = ConstantClass.isAppLaunchController;
                 var api = RestService.For<API.IMakeUpApi>(new HttpClient { BaseAddress = new Uri(ConstantClass.baseUrl) });
 
-                API.ResponseModel.AppLaunchResponseModel datas = await api.GetIsAppLaunch(response);
+                API.ResponseModel.AppLaunchResponseModel datas = await api.GetIsAppLaunch(request);
                 if (datas != null)
                 {
                     stckLoder.IsVisible = false;
@@ -207,11 +207,11 @@ namespace melriMex.Views.UnionBudget
             financialYearList.Clear();
             try
             {
-                var response = new API.RequestModel.BaseRequestModel();
-                response.view = ConstantClass.financialYearController;
+                var request = new API.RequestModel.BaseRequestModel();
+                request.view = ConstantClass.financialYearController;
                 var api = RestService.For<API.IMakeUpApi>(new HttpClient { BaseAddress = new Uri(ConstantClass.baseUrl) });
 
-                API.ResponseModel.FinancialYearResponseModel datas = await api.GetFinancialYear(response);
+                API.ResponseModel.FinancialYearResponseModel datas = await api.GetFinancialYear(request);
                 if (datas != null)
                 {
                     stckLoder.IsVisible = false;
@@ -248,12 +248,12 @@ namespace melriMex.Views.UnionBudget
             lblNoData.IsVisible = false;
             try
             {
-                var response = new API.RequestModel.BaseRequestModel();
-                response.view = ConstantClass.AllDataController;
-                response.FinYear_ID = YearId;
+                var request = new API.RequestModel.BaseRequestModel();
+                request.view = ConstantClass.AllDataController;
+                request.FinYear_ID = YearId;
                 var api = RestService.For<API.IMakeUpApi>(new HttpClient { BaseAddress = new Uri(ConstantClass.baseUrl) });
 
-                API.ResponseModel.FullDataResponseModel datas = await api.GetFullData(response);
+                API.ResponseModel.FullDataResponseModel datas = await api.GetFullData(request);
                 if (YearId != selectedYrId)
                     return;
                 if (datas != null)
@@ -304,11 +304,11 @@ namespace melriMex.Views.UnionBudget
             stckLoder.IsVisible = true;
             try
             {
-                var response = new API.RequestModel.BaseRequestModel();
-                response.view = ConstantClass.AppBannerController;
+                var request = new API.RequestModel.BaseRequestModel();
+                request.view = ConstantClass.AppBannerController;
                 var api = RestService.For<API.IMakeUpApi>(new HttpClient { BaseAddress = new Uri(ConstantClass.baseUrl) });
 
-                API.ResponseModel.BannerResponseModel datas = await api.GetBanner(response);
+                API.ResponseModel.BannerResponseModel datas = await api.GetBanner(request);
                 if (datas != null)
                 {
                     stckLoder.IsVisible = false;

@@ -17,8 +17,8 @@ namespace melriMex.Views.UnionBudget
         string DocumentLocation;
         string FinYear_ID;
         bool hasBankValue;
-        FullDataModel fullDataMode;
-        public SubHeaderScreen (string docId ,string heading, string pTitle, string DocumentLocation, string FinYear_ID,FullDataModel fullDataMode)
+        FullDataModel fullDataModel;
+        public SubHeaderScreen (string docId ,string heading, string pTitle, string DocumentLocation, string FinYear_ID,FullDataModel fullDataModel)
 		{
 			InitializeComponent ();
             subHeaderList = new List<SubHeaderModel>();
@@ -26,8 +26,8 @@ namespace melriMex.Views.UnionBudget
             lblHeading.Text = heading;
             this.FinYear_ID = FinYear_ID;
             this.DocumentLocation = DocumentLocation;
-            this.fullDataMode = fullDataMode;
-            ManageOfflineHeaderData(fullDataMode, docId);
+            this.fullDataModel = fullDataModel;
+            ManageOfflineHeaderData(fullDataModel, docId);
 		}
         
         async void BudgetHeadingList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
@@ -63,7 +63,7 @@ namespace melriMex.Views.UnionBudget
                     }
                     else
                     {
-                        if (Device.RuntimePlatform == "Android")
+                        if (Device.RuntimePlatform == Device.Android)
                         {
                             var dependency = DependencyService.Get<IDependencyPDF>();
                             dependency.OpenPDF(ConstantClass.docUrl + item.SubHeader_Location);
@@ -88,11 +88,11 @@ namespace melriMex.Views.UnionBudget
             SubHeaderListView.ItemsSource = GetFilterData(e.NewTextValue);
         }
 
-        private void ManageOfflineHeaderData(FullDataModel fullDataMode, string DocId)
+        private void ManageOfflineHeaderData(FullDataModel fullDataModel, string DocId)
         {
             List<SubHeaderModel> filterHeader = new List<SubHeaderModel>();
 
-            foreach (SubHeaderModel headerData in fullDataMode.headers)
+            foreach (SubHeaderModel headerData in fullDataModel.headers)
             {
                 if (headerData.Document_ID == DocId)
                 {
@@ -158,11 +158,11 @@ namespace melriMex.Views.UnionBudget
         private List<SubDocumentModel> ManageOfflineDocumentData(string SubHeaderId)
         {
             subDocumentList = new List<SubDocumentModel>();
-            foreach (SubDocumentModel docdagadata in fullDataMode.subdocuments)
+            foreach (SubDocumentModel subDocument in fullDataModel.subdocuments)
             {
-                if (docdagadata.SubHeader_ID == SubHeaderId)
+                if (subDocument.SubHeader_ID == SubHeaderId)
                 {
-                    subDocumentList.Add(docdagadata);
+                    subDocumentList.Add(subDocument);
                 }
 
             }

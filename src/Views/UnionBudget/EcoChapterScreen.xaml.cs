@@ -35,14 +35,14 @@ namespace melriMex.Views.UnionBudget
 
         #region ItemSelect
 
-        private async void EcoShapterListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        private async void EcoChapterListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var data = (EcoChapterModel)e.SelectedItem;
             if (data != null)
             {
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
-                    if (Device.RuntimePlatform == "Android")
+                    if (Device.RuntimePlatform == Device.Android)
                     {
                         DependencyService.Get<IDependencyPDF>().OpenPDF(ConstantClass.docUrl + data.Location);
                     }

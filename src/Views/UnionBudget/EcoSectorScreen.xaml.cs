@@ -40,7 +40,7 @@ namespace melriMex.Views.UnionBudget
                 {
                     if (item.is_chapter == "N")
                     {
-                        if (Device.RuntimePlatform == "Android")
+                        if (Device.RuntimePlatform == Device.Android)
                         {
                             DependencyService.Get<IDependencyPDF>().OpenPDF(ConstantClass.docUrl + item.Location);
                         }

@@ -29,10 +29,10 @@ namespace melriMex.Views.Feedback
             {
                 if (!string.IsNullOrEmpty(item.Document_name))
                 {
-                    MainDocumentModel dic = new MainDocumentModel();
-                    dic.Document_ID = item.Document_ID;
-                    dic.Document_name = i + ". " + item.Document_name;
-                    this.budgetList.Add(dic);
+                    MainDocumentModel document = new MainDocumentModel();
+                    document.Document_ID = item.Document_ID;
+                    document.Document_name = i + ". " + item.Document_name;
+                    this.budgetList.Add(document);
                     i++;
                 }
             }
@@ -63,7 +63,7 @@ namespace melriMex.Views.Feedback
                 CustomSnackBar.ShowBar(ConstantClass.NoInternetConnectionText, CustomSnackBarType.Error);
         }
 
-        async void SubmitFeedbackApi(string email, string feebString,string docId)
+        async void SubmitFeedbackApi(string email, string feedback,string docId)
         {
             stckLoder.IsVisible = true;
             try
@@ -72,7 +72,7 @@ namespace melriMex.Views.Feedback
                 {
                     view = ConstantClass.FeedbackController,
                     email = email,
-                    feed = feebString,
+                    feed = feedback,
                     Document_ID= docId
                 };
 

@@ -74,12 +74,12 @@ namespace melriMex.Views.Feedback
                     email = email
                 };
 
-                var _httpClient2 = new HttpClient()
+                var httpClient = new HttpClient()
                 {
                     BaseAddress = new Uri(ConstantClass.baseUrl)
                 };
 
-                var restApiService = RestService.For<IMakeUpApi>(_httpClient2);
+                var restApiService = RestService.For<IMakeUpApi>(httpClient);
                 var response = await restApiService.FeedbackApi(obj);
 
                 if (response != null)
@@ -120,12 +120,12 @@ namespace melriMex.Views.Feedback
                     otp = otp
                 };
 
-                var _httpClient2 = new HttpClient()
+                var httpClient = new HttpClient()
                 {
                     BaseAddress = new Uri(ConstantClass.baseUrl)
                 };
 
-                var restApiService = RestService.For<IMakeUpApi>(_httpClient2);
+                var restApiService = RestService.For<IMakeUpApi>(httpClient);
                 var response = await restApiService.FeedbackApi(obj);
 
                 if (response != null)
